@@ -1,0 +1,9 @@
+using JobObjectModel;
+
+namespace ProfileStreamParser
+{
+    public interface IParseLine
+    {
+        IParseAction ParseLine(string[] line);
+    }
+}
