@@ -264,7 +264,7 @@ namespace ProfileStreamParser
             Guid processGuid;
             if (Guid.TryParse(action.guid, out processGuid))
             {
-                Action<Process> action1 = delegate (Process process)
+                Action<Process> addUnavailableStream = delegate (Process process)
                 {
                     UnavailableStream unavailableStream = new UnavailableStream();
                     unavailableStream.ErrorLine = action.message;
@@ -272,7 +272,7 @@ namespace ProfileStreamParser
                     unavailableStream.Stream = action.stream;
                     process.UnavailableStreams.Add(unavailableStream);
                 };
-                job.ProcessesByGuid.ExecuteDeferred(processGuid, action1);
+                job.ProcessesByGuid.ExecuteDeferred(processGuid, addUnavailableStream);
             }
         }
     }
@@ -283,14 +283,14 @@ namespace ProfileStreamParser
             Guid processGuid;
             if (Guid.TryParse(action.guid, out processGuid))
             {
-                Action<Process> action1 = delegate (Process process)
+                Action<Process> applyFailure = delegate (Process process)
                     {
                         process.ExitCode = action.exitCode;
                         process.ExitStatus = action.status;
                         process.ErrorStrings.Add(action.errorString);
                         process.FailureType = action.failureType;
                     };
-                job.ProcessesByGuid.ExecuteDeferred(processGuid, action1);
+                job.ProcessesByGuid.ExecuteDeferred(processGuid, applyFailure);
             }
         }
     }
