@@ -280,7 +280,7 @@ namespace ProfileStreamParser
             if (line.Length >= 26)
             {
                 UInt32 vertexNodePriority = UInt32.Parse(line[25], CultureInfo.InvariantCulture);
-                action.IsDowngradedToDontCare = vertexNodePriority == 0 ? false : true;
+                action.IsDowngradedToDontCare = vertexNodePriority != 0;
             }
             else
             {
@@ -289,8 +289,7 @@ namespace ProfileStreamParser
 
             if (line.Length >= 32)
             {
-                Int32 vertexNum = Int32.Parse(line[31], CultureInfo.InvariantCulture);
-                action.VertexNum = vertexNum;
+                action.VertexNum = Int32.Parse(line[31], CultureInfo.InvariantCulture);
             }
             else
             {
